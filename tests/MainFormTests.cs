@@ -50,6 +50,41 @@ namespace SimpleNumple.Tests
 			Assert.Equal(1, board.doBackTrack(0, false));
 		}
 		
+		/// <summary>
+		/// The numbers on the board, row by row.
+		/// </summary>
+		private static int[,] numbers(Board board)
+		{
+			int[,] result = new int[board.MaxNumber, board.MaxNumber];
+			for (int row = 0; row < board.MaxNumber; row++) {
+				for (int col = 0; col < board.MaxNumber; col++) {
+					result[row, col] = board.getNumber(row, col);
+				}
+			}
+			return result;
+		}
+		
+		/// <summary>
+		/// The place, row * 9 + column, of the first blank cell.
+		/// </summary>
+		private static int firstBlank(Board board)
+		{
+			int place = 0;
+			while (board.getNumber(place / 9, place % 9) != 0) place++;
+			return place;
+		}
+		
+		/// <summary>
+		/// The one solution of a problem, found by the board's own search and then cleared away.
+		/// </summary>
+		private static int[,] solution(Board board)
+		{
+			board.doBackTrack(0, true);
+			int[,] result = numbers(board);
+			board.clear();
+			return result;
+		}
+		
 		[Fact]
 		public void startShowsAnEasyProblem()
 		{
@@ -100,6 +135,110 @@ namespace SimpleNumple.Tests
 			Thread.Sleep(100);
 			form.Close();
 			Assert.True(interrupted(last));
+		}
+		
+		[Fact]
+		public void selectMarksBoxRowAndColumnAndClickOutsideClearsThem()
+		{
+			using (MainForm form = start()) {
+				Board board = form.board;
+				int blank = firstBlank(board);
+				form.selectCell(blank / 9, blank % 9);
+				for (int row = 0; row < 9; row++) {
+					for (int col = 0; col < 9; col++) {
+						bool box = row / 3 == blank / 9 / 3 && col / 3 == blank % 9 / 3;
+						Assert.Equal(row == blank / 9 || col == blank % 9 || box, board.isMarked(row, col));
+					}
+				}
+				
+				form.selectCell(-1, -1);
+				int[,] before = numbers(board);
+				form.pick(1);
+				Assert.Equal(before, numbers(board));
+				for (int row = 0; row < board.MaxNumber; row++) {
+					for (int col = 0; col < board.MaxNumber; col++) {
+						Assert.False(board.isMarked(row, col));
+					}
+				}
+			}
+		}
+		
+		[Fact]
+		public void pickPlacesErasesAndFlagsClashesButLeavesPresets()
+		{
+			using (MainForm form = start()) {
+				Board board = form.board;
+				// A blank cell and a given in its row.
+				int row = 0, col = 0, given = -1;
+				for (int i = 0; given < 0; i++) {
+					row = i / 9;
+					col = i % 9;
+					if (board.getNumber(row, col) != 0) continue;
+					for (int c = 0; c < 9; c++) {
+						if (board.isPreset(row, c)) given = c;
+					}
+				}
+				int number = board.getNumber(row, given);
+				
+				form.selectCell(row, col);
+				form.pick(number);
+				Assert.Equal(number, board.getNumber(row, col));
+				Assert.True(board.isErrored(row, col));
+				Assert.True(board.isErrored(row, given));
+				
+				form.pick(number);
+				Assert.Equal(0, board.getNumber(row, col));
+				Assert.False(board.isErrored(row, given));
+				
+				form.selectCell(row, given);
+				form.pick(number % board.MaxNumber + 1);
+				Assert.Equal(number, board.getNumber(row, given));
+			}
+		}
+		
+		[Fact]
+		public void placingTheSolutionSaysSolved()
+		{
+			using (MainForm form = start()) {
+				Board board = form.board;
+				int[,] answer = solution(board);
+				for (int row = 0; row < board.MaxNumber; row++) {
+					for (int col = 0; col < board.MaxNumber; col++) {
+						if (board.getNumber(row, col) != 0) continue;
+						Assert.DoesNotContain("solved", form.Text);
+						form.selectCell(row, col);
+						form.pick(answer[row, col]);
+					}
+				}
+				Assert.Contains("solved", form.Text);
+			}
+		}
+		
+		[Fact]
+		public void undoPutsBackTheOldNumberUntilNoneIsLeft()
+		{
+			using (MainForm form = start()) {
+				Board board = form.board;
+				int blank = firstBlank(board);
+				form.selectCell(blank / 9, blank % 9);
+				form.pick(1);
+				form.pick(2);
+				form.undo();
+				Assert.Equal(1, board.getNumber(blank / 9, blank % 9));
+				form.undo();
+				Assert.Equal(0, board.getNumber(blank / 9, blank % 9));
+				form.undo();
+				Assert.Equal(0, board.getNumber(blank / 9, blank % 9));
+				
+				// A new problem starts with no steps to undo.
+				form.pick(3);
+				form.pick(4);
+				form.newProblem(false);
+				waitForProblem(form);
+				int[,] before = numbers(form.board);
+				form.undo();
+				Assert.Equal(before, numbers(form.board));
+			}
 		}
 	}
 }
