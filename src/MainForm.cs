@@ -8,7 +8,8 @@ namespace SimpleNumple
 {
 	/// <summary>
 	/// The game window: draws the board and a number picker beside it, plays the user's numbers
-	/// with undo, and generates new problems on a worker thread. Messages go to the title.
+	/// with undo, hints and clear, and generates new problems on a worker thread. Messages go to
+	/// the title.
 	/// </summary>
 	internal class MainForm : Form
 	{
@@ -29,6 +30,10 @@ namespace SimpleNumple
 		internal Board board = new Board(3);
 		internal Board generating;
 		internal Thread worker;
+		/// <summary>
+		/// The hint shown until the next action, or null.
+		/// </summary>
+		internal Hint hint;
 		
 		private Field[,] fields;
 		/// <summary>
@@ -51,6 +56,8 @@ namespace SimpleNumple
 			game.DropDownItems.Add("New Hard", null, (sender, e) => newProblem(true));
 			// Mono drops the shortcut given to the constructor, so it is set as a property.
 			game.DropDownItems.Add(new ToolStripMenuItem("Undo", null, (sender, e) => undo()) { ShortcutKeys = Keys.Control | Keys.Z });
+			game.DropDownItems.Add("Hint", null, (sender, e) => showHint());
+			game.DropDownItems.Add("Clear", null, (sender, e) => clearBoard());
 			this.menu.Items.Add(game);
 			this.MainMenuStrip = this.menu;
 			this.Controls.Add(this.menu);
@@ -119,8 +126,18 @@ namespace SimpleNumple
 			foreach (Field f in this.fields) f.clear();
 			this.selected = null;
 			this.changes.Clear();
-			setMessage("");
+			clearHint();
 			Invalidate();
+		}
+		
+		/// <summary>
+		/// Takes away what the last action showed: the hint and the message in the title.
+		/// </summary>
+		private void clearHint()
+		{
+			if (this.hint != null) this.fields[this.hint.Row, this.hint.Col].UseHint = false;
+			this.hint = null;
+			setMessage("");
 		}
 		
 		/// <summary>
@@ -136,6 +153,7 @@ namespace SimpleNumple
 		/// </summary>
 		public void selectCell(int row, int col)
 		{
+			clearHint();
 			if (this.selected != null) this.selected.Selected = false;
 			this.selected = row < 0 ? null : this.fields[row, col];
 			if (this.selected != null) this.selected.Selected = true;
@@ -149,6 +167,7 @@ namespace SimpleNumple
 		/// </summary>
 		public void pick(int number)
 		{
+			clearHint();
 			if (this.selected == null || this.board.isPreset(this.selected.Row, this.selected.Col)) return;
 			int row = this.selected.Row;
 			int col = this.selected.Col;
@@ -165,10 +184,38 @@ namespace SimpleNumple
 		/// </summary>
 		public void undo()
 		{
+			clearHint();
 			if (this.changes.Count == 0) return;
 			NumberChange change = this.changes.Pop();
 			this.board.setNumber(change.Row, change.Col, change.OldNumber);
-			setMessage("");
+			Invalidate();
+		}
+		
+		/// <summary>
+		/// Shows a hint in its cell, or says in the title that there is none.
+		/// </summary>
+		public void showHint()
+		{
+			clearHint();
+			this.hint = this.board.getHint(true, true);
+			// The backtrack search leaves the flags of its last step on the board.
+			this.board.checkError();
+			if (this.hint == null) {
+				setMessage(" - no hint");
+			} else {
+				this.fields[this.hint.Row, this.hint.Col].UseHint = true;
+			}
+			Invalidate();
+		}
+		
+		/// <summary>
+		/// Removes every number the user put, leaving the givens, and the steps to undo.
+		/// </summary>
+		public void clearBoard()
+		{
+			clearHint();
+			this.board.clear();
+			this.changes.Clear();
 			Invalidate();
 		}
 		
@@ -232,6 +279,8 @@ namespace SimpleNumple
 					bool assigned = this.board.getAssigned(number) >= this.board.MaxNumber;
 					Brush fg = errored ? this.config.errorFg : this.config.getNumberBrush(this.board.isPreset(f.Row, f.Col), f.Selected, assigned);
 					g.DrawString(number.ToString(), this.bigFont, fg, rc, this.centered);
+				} else if (f.UseHint) {
+					g.DrawString(this.hint.Number.ToString(), this.bigFont, this.config.hintFg, rc, this.centered);
 				} else {
 					// The numbers still open to a blank cell, each in its place of a small grid.
 					for (int m = 1; m <= this.board.MaxNumber; m++) {

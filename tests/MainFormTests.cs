@@ -197,7 +197,7 @@ namespace SimpleNumple.Tests
 		}
 		
 		[Fact]
-		public void placingTheSolutionSaysSolved()
+		public void placingTheSolutionSaysSolvedAndLeavesNoHint()
 		{
 			using (MainForm form = start()) {
 				Board board = form.board;
@@ -211,6 +211,9 @@ namespace SimpleNumple.Tests
 					}
 				}
 				Assert.Contains("solved", form.Text);
+				form.showHint();
+				Assert.Null(form.hint);
+				Assert.Contains("no hint", form.Text);
 			}
 		}
 		
@@ -238,6 +241,35 @@ namespace SimpleNumple.Tests
 				int[,] before = numbers(form.board);
 				form.undo();
 				Assert.Equal(before, numbers(form.board));
+			}
+		}
+		
+		[Fact]
+		public void hintNamesABlankCellAndItsNumberInTheSolution()
+		{
+			using (MainForm form = start()) {
+				Board board = form.board;
+				int[,] answer = solution(board);
+				form.showHint();
+				Assert.Equal(0, board.getNumber(form.hint.Row, form.hint.Col));
+				Assert.Equal(answer[form.hint.Row, form.hint.Col], form.hint.Number);
+			}
+		}
+		
+		[Fact]
+		public void clearLeavesOnlyTheGivensAndNothingToUndo()
+		{
+			using (MainForm form = start()) {
+				Board board = form.board;
+				int[,] givens = numbers(board);
+				int blank = firstBlank(board);
+				form.selectCell(blank / 9, blank % 9);
+				form.pick(1);
+				form.pick(2);
+				form.clearBoard();
+				Assert.Equal(givens, numbers(board));
+				form.undo();
+				Assert.Equal(givens, numbers(board));
 			}
 		}
 	}
