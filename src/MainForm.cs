@@ -175,7 +175,7 @@ namespace SimpleNumple
 			int next = old == number ? 0 : number;
 			this.board.setNumber(row, col, next);
 			this.changes.Push(new NumberChange(row, col, old, next));
-			setMessage(this.board.isComplete() ? " - solved!" : "");
+			if (this.board.isComplete()) setMessage(" - solved!");
 			Invalidate();
 		}
 		
