@@ -64,22 +64,25 @@ namespace SimpleNumple
 			
 			int size = this.board.MaxNumber;
 			int top = this.menu.Height + Border;
-			this.fields = new Field[size, size];
+			int unit = this.board.BasicUnit;
+			this.fields = layout(size, Border, top);
+			this.selectors = layout(unit, Border * 2 + size * CellSize, top);
+			this.ClientSize = new Size(Border * 3 + (size + unit) * CellSize, top + Border + size * CellSize);
+		}
+		
+		/// <summary>
+		/// A size x size square of fields, CellSize each, with its top left corner at left, top.
+		/// </summary>
+		private static Field[,] layout(int size, int left, int top)
+		{
+			Field[,] square = new Field[size, size];
 			for (int row = 0; row < size; row++) {
 				for (int col = 0; col < size; col++) {
-					this.fields[row, col] = new Field(row, col);
-					this.fields[row, col].setBounds(Border + col * CellSize, top + row * CellSize, CellSize, CellSize);
+					square[row, col] = new Field(row, col);
+					square[row, col].setBounds(left + col * CellSize, top + row * CellSize, CellSize, CellSize);
 				}
 			}
-			int unit = this.board.BasicUnit;
-			this.selectors = new Field[unit, unit];
-			for (int row = 0; row < unit; row++) {
-				for (int col = 0; col < unit; col++) {
-					this.selectors[row, col] = new Field(row, col);
-					this.selectors[row, col].setBounds(Border * 2 + (size + col) * CellSize, top + row * CellSize, CellSize, CellSize);
-				}
-			}
-			this.ClientSize = new Size(Border * 3 + (size + unit) * CellSize, top + Border + size * CellSize);
+			return square;
 		}
 		
 		protected override void OnLoad(EventArgs e)
