@@ -440,6 +440,8 @@ namespace SimpleNumple
                 c.TryNumber = 0;
             }
             doBackTrack(0, false);
+            // The search leaves the flags and counts of its last step; rebuild them for the board.
+            checkError();
             foreach (Cell c0 in cells) {
                 if (c0.TryNumber > 0) {
                     return new Hint(c0, c0.TryNumber);
@@ -625,6 +627,8 @@ namespace SimpleNumple
                 }
 
                 int sol = doBackTrack(0, false);
+                // The search leaves the flags and counts of its last step; rebuild them for solv.
+                checkError();
                 // Any removal that breaks uniqueness is undone completely.
                 if (sol != 1)
                 {

@@ -201,8 +201,6 @@ namespace SimpleNumple
 		{
 			clearHint();
 			this.hint = this.board.getHint(true, true);
-			// The backtrack search leaves the flags of its last step on the board.
-			this.board.checkError();
 			if (this.hint == null) {
 				setMessage(" - no hint");
 			} else {

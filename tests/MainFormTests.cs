@@ -106,6 +106,11 @@ namespace SimpleNumple.Tests
 				waitForProblem(form);
 				assertProblem(form.board);
 			}
+			// Digging leaves solv the counts and flags of the dug board, not of the search's last step.
+			Board board = new Board(3);
+			board.doBackTrack(0, true);
+			object blank = typeof(Board).GetMethod("dig", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(board, new object[] { 0 });
+			Assert.Equal(blank, board.Blank);
 		}
 		
 		/// <summary>
@@ -253,6 +258,12 @@ namespace SimpleNumple.Tests
 				form.showHint();
 				Assert.Equal(0, board.getNumber(form.hint.Row, form.hint.Col));
 				Assert.Equal(answer[form.hint.Row, form.hint.Col], form.hint.Number);
+				
+				// Only the backtrack search finds a hint on an empty board, and it leaves the board's counts.
+				form.board = new Board(3);
+				form.showHint();
+				Assert.NotNull(form.hint);
+				Assert.Equal(form.board.Count, form.board.Blank);
 			}
 		}
 		
