@@ -627,8 +627,6 @@ namespace SimpleNumple
                 }
 
                 int sol = doBackTrack(0, false);
-                // The search leaves the flags and counts of its last step; rebuild them for solv.
-                checkError();
                 // Any removal that breaks uniqueness is undone completely.
                 if (sol != 1)
                 {
@@ -639,6 +637,8 @@ namespace SimpleNumple
                 }
                 else
                 {
+                    // The search leaves the flags and counts of its last step; rebuild them for solv.
+                    checkError();
                     blank = countBlank();
                     if (blank > numHoles)
                         break;
