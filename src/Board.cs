@@ -189,7 +189,7 @@ namespace SimpleNumple
             return cells[row, col].TryNumber;
         }
 
-        public void getTryNumber(int row, int col, int number)
+        public void setTryNumber(int row, int col, int number)
         {
             cells[row, col].TryNumber = number;
         }
