@@ -278,7 +278,7 @@ namespace SimpleNumple
 
             // Flags, forbiddens and counts are all rebuilt from zero on each call, so the result
             // depends only on the current numbers.
-            this.blank = this.maxNumber * this.maxNumber;
+            this.blank = this.count;
 
             foreach (Cell c in cells)
             {
@@ -792,9 +792,8 @@ namespace SimpleNumple
         private bool solv(bool usePickup)
         {
             // At most one hint per cell; each successful hint fills one blank.
-            int boardSize = maxNumber * maxNumber;
             Hint hint;
-            for (int i = 0; i < boardSize; i++)
+            for (int i = 0; i < this.count; i++)
             {
                 hint = getHint(usePickup, false);
                 if (hint == null)
